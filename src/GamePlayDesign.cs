@@ -119,6 +119,9 @@ public class GamePlayDesign : MonoBehaviour
         int enemyCount = Enemies.Length;
         enemiesTargetText.text = Enemies.Length.ToString();
         print(enemyCount);
+        // enemiesTarget holds the remaining enemies, which is what the gold sums in LevelFail and
+        // LevelComplete subtract from the starting total.
+        enemiesTarget = enemyCount;
         // The flag stops LevelComplete from running again on later frames while the count stays at
         // zero.
         if (enemyCount <= 0 && !isAdShownFailPanel)
@@ -126,9 +129,6 @@ public class GamePlayDesign : MonoBehaviour
             isAdShownFailPanel = true;
             LevelComplete();
         }
-        // enemiesTarget holds the remaining enemies, which is what the gold sums in LevelFail and
-        // LevelComplete subtract from the starting total.
-        enemiesTarget = enemyCount;
 		
 	}
 
@@ -277,11 +277,10 @@ public class GamePlayDesign : MonoBehaviour
 
            
 
-			// Each enemy killed is worth 10 gold; 8 enemies with 3 left gives 50 gold. The label
-			// adds one, so it shows 6 for those 5 kills.
+			// Each enemy killed is worth 10 gold; 8 enemies with 3 left gives 50 gold.
 			int coins = (MainMenu.CurrentEnemies - enemiesTarget) * 10;
 
-            enemyKilledRewardText[0].text = ((MainMenu.CurrentEnemies - enemiesTarget)+1).ToString("F0");
+            enemyKilledRewardText[0].text = (MainMenu.CurrentEnemies - enemiesTarget).ToString("F0");
             RewardText[0].text = coins.ToString();
 			// Gold is added each time the fail panel opens, so dying and continuing more than once
 			// pays out again for the same kills.
@@ -309,7 +308,7 @@ public class GamePlayDesign : MonoBehaviour
 
 			int coins = (MainMenu.CurrentEnemies - enemiesTarget) * 10;
 
-            enemyKilledRewardText[1].text = ((MainMenu.CurrentEnemies - enemiesTarget) + 1).ToString("F0");
+            enemyKilledRewardText[1].text = (MainMenu.CurrentEnemies - enemiesTarget).ToString("F0");
             RewardText[1].text = coins.ToString();
 
 			PlayerPrefs.SetInt ("gold", PlayerPrefs.GetInt ("gold") + coins);
