@@ -81,7 +81,7 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public void Invoke(string methodName, float time) { Engine.invokes.Add(Tuple.Create(this, methodName, Time.time + time)); }
+        public void Invoke(string methodName, float time) { Engine.invokes.Add(Tuple.Create(this, methodName, (float)Math.Round(Time.time + time, 3))); }
         public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.Item1 == this && i.Item2 == methodName); }
         public static void print(object message) { Console.WriteLine(message); }
     }
@@ -146,7 +146,7 @@ namespace UnityEngine
 
         public static void Frame(float deltaTime)
         {
-            Time.time += deltaTime * Time.timeScale;
+            Time.time = (float)Math.Round(Time.time + deltaTime * Time.timeScale, 3);
             foreach (Tuple<MonoBehaviour, string, float> i in invokes.Where(i => i.Item3 <= Time.time).ToList())
             {
                 invokes.Remove(i);

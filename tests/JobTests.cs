@@ -268,7 +268,7 @@ public class JobTests
     public void PauseAndResume()
     {
         Play(1);
-        Send("GamePlayDesign.Pause", "GamePlayDesign.Pause", "wait 0.6");
+        Send("GamePlayDesign.Pause", "GamePlayDesign.Pause", "wait 0.5");
         Assert.True(Level.PausePanel.activeSelf && !Level.HUD[0].activeSelf && !Level.HUD[1].activeSelf);
         Assert.Equal(1, Ads("PauseAd_Unity_Heyzapp_admob_applovin_Startapp"));
         Send("wait 0.5");
