@@ -184,7 +184,6 @@ public class JobTests
     {
         PlayerPrefs.SetFloat("sensitvity", 2);
         PlayerPrefs.SetInt("autoaim", 1);
-        AdsManager.Instance.calls.Clear();
         Play(7);
         Assert.Equal(70, Level.player.transform.position.x);
         Assert.Equal("9", Level.enemiesTargetText.text);
