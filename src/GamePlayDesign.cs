@@ -27,6 +27,7 @@ public class GamePlayDesign : MonoBehaviour
 
     public static bool isLevelComplete;
     bool isAdShownFailPanel;
+    int goldPaid;
 
     public static bool reward;
 
@@ -282,9 +283,9 @@ public class GamePlayDesign : MonoBehaviour
 
             enemyKilledRewardText[0].text = (MainMenu.CurrentEnemies - enemiesTarget).ToString("F0");
             RewardText[0].text = coins.ToString();
-			// Gold is added each time the fail panel opens, so dying and continuing more than once
-			// pays out again for the same kills.
-			PlayerPrefs.SetInt ("gold", PlayerPrefs.GetInt ("gold") + coins);
+			// Gold already paid at an earlier fail in this level is taken off, so each kill pays once.
+			PlayerPrefs.SetInt ("gold", PlayerPrefs.GetInt ("gold") + coins - goldPaid);
+			goldPaid = coins;
             LevelFailPanel.SetActive(true);
 
             Invoke("FA", 1.5f);
@@ -311,7 +312,7 @@ public class GamePlayDesign : MonoBehaviour
             enemyKilledRewardText[1].text = (MainMenu.CurrentEnemies - enemiesTarget).ToString("F0");
             RewardText[1].text = coins.ToString();
 
-			PlayerPrefs.SetInt ("gold", PlayerPrefs.GetInt ("gold") + coins);
+			PlayerPrefs.SetInt ("gold", PlayerPrefs.GetInt ("gold") + coins - goldPaid);
 
             LevelCompletePanel.SetActive(true);
           
