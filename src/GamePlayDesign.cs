@@ -26,7 +26,7 @@ public class GamePlayDesign : MonoBehaviour
 
 
     public static bool isLevelComplete;
-    bool isAdShownFailPanel;
+    bool isLevelCompleteCalled;
     int goldPaid;
 
     public static bool reward;
@@ -37,7 +37,7 @@ public class GamePlayDesign : MonoBehaviour
         instance = this;
         timer = 3;
         reward = false;
-        isAdShownFailPanel = false;
+        isLevelCompleteCalled = false;
         // CurrentLevel is 1-based and indexes the spawn children directly, so
         // PlayerTransformationPosition needs at least as many children as there are levels.
         player.transform.position = PlayerTransformationPosition.transform.GetChild(MainMenu.CurrentLevel - 1).position;
@@ -125,9 +125,9 @@ public class GamePlayDesign : MonoBehaviour
         enemiesTarget = enemyCount;
         // The flag stops LevelComplete from running again on later frames while the count stays at
         // zero.
-        if (enemyCount <= 0 && !isAdShownFailPanel)
+        if (enemyCount <= 0 && !isLevelCompleteCalled)
         {
-            isAdShownFailPanel = true;
+            isLevelCompleteCalled = true;
             LevelComplete();
         }
 		
@@ -184,7 +184,7 @@ public class GamePlayDesign : MonoBehaviour
         else if (BtnName == "continue")
         {
 			player.GetComponent<vp_NGUISimpleHUDMobile>().enabled=true;
-            isAdShownFailPanel = false;
+            isLevelCompleteCalled = false;
             // Sets the slider under HUD[0] child 3 to its maximum before the player is moved to a
             // spawn point and play resumes.
             HUD[0].transform.GetChild(3).GetComponent<Slider>().value=HUD[0].transform.GetChild(3).GetComponent<Slider>().maxValue;
