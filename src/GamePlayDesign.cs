@@ -221,7 +221,7 @@ public class GamePlayDesign : MonoBehaviour
     /// <summary>
     /// Stops game time. Pause invokes this one second late.
     /// </summary>
-    public void td()
+    public void StopTime()
     {
         Time.timeScale = 0;
     }
@@ -237,8 +237,8 @@ public class GamePlayDesign : MonoBehaviour
 
             // The ad is invoked after half a second and time stops after one second. Both calls
             // use scaled time, so they must be queued before timeScale reaches 0.
-            Invoke("PA", .5f);
-            Invoke("td", 1f);
+            Invoke("PauseAd", .5f);
+            Invoke("StopTime", 1f);
 
            
         }
@@ -247,8 +247,8 @@ public class GamePlayDesign : MonoBehaviour
     public void Resume()
     {
         // Cancels the delayed ad and time stop in case Resume comes before they fire.
-        CancelInvoke("PA");
-        CancelInvoke("td");
+        CancelInvoke("PauseAd");
+        CancelInvoke("StopTime");
 
           HUD [0].SetActive (true);
           HUD [1].SetActive (true);
@@ -288,7 +288,7 @@ public class GamePlayDesign : MonoBehaviour
 			goldPaid = coins;
             LevelFailPanel.SetActive(true);
 
-            Invoke("FA", 1.5f);
+            Invoke("FailAd", 1.5f);
 
         }
     }
@@ -318,7 +318,7 @@ public class GamePlayDesign : MonoBehaviour
           
            
             // Waits 1.5 seconds so the complete panel shows before the interstitial.
-            Invoke("CA", 1.5f);
+            Invoke("CompleteAd", 1.5f);
 
 
 
@@ -326,17 +326,17 @@ public class GamePlayDesign : MonoBehaviour
 
     }
 
-    public void CA()
+    public void CompleteAd()
     {
         AdsManager.Instance.CompleteAd_Unity_Admob_Applovin_StartAppIntertitial();
         AdsManager.Instance.ShowBannerAtTopLeft();
     }
-    public void FA()
+    public void FailAd()
     {
         AdsManager.Instance.FailAd_Heyzapp_Admob_Unity_Applovin_Startapp();
         AdsManager.Instance.ShowBannerAtTopLeft();
     }
-    public void PA()
+    public void PauseAd()
     {
         AdsManager.Instance.PauseAd_Unity_Heyzapp_admob_applovin_Startapp();
         AdsManager.Instance.ShowBannerAtTopLeft();
