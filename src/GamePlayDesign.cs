@@ -57,7 +57,7 @@ public class GamePlayDesign : MonoBehaviour
 
         // The stored value 0 means assist on, and an unset key reads as 0, so assisted targeting
         // is on by default.
-        AutoAim.GetComponent<vp_NGUICrosshair>().AssistedTargeting = PlayerPrefs.GetInt("autoaim", 0) == 0 ? true : false;
+        AutoAim.GetComponent<vp_NGUICrosshair>().AssistedTargeting = PlayerPrefs.GetInt("autoaim", 0) == 0;
 
 
         if (PlayerPrefs.GetInt("autoaim") == 0)
@@ -173,7 +173,7 @@ public class GamePlayDesign : MonoBehaviour
                 AutoAimButton.image.sprite = AutomAim[0];
             }
 
-            AutoAim.GetComponent<vp_NGUICrosshair>().AssistedTargeting = PlayerPrefs.GetInt("autoaim", 0) == 0 ? true : false;
+            AutoAim.GetComponent<vp_NGUICrosshair>().AssistedTargeting = PlayerPrefs.GetInt("autoaim", 0) == 0;
                 
                 
         }
@@ -256,7 +256,7 @@ public class GamePlayDesign : MonoBehaviour
 
           // Saves the slider value and applies it straight away, keeping the same half-rate
           // vertical split that Start uses.
-          PlayerPrefs.SetFloat("sensitvity",slider.GetComponent<Slider>().value);
+          PlayerPrefs.SetFloat("sensitvity",slider.value);
         MousePad.GetComponent<vp_UITouchLook>().RotationSensitivity.x = PlayerPrefs.GetFloat("sensitvity");
         MousePad.GetComponent<vp_UITouchLook>().RotationSensitivity.y = PlayerPrefs.GetFloat("sensitvity")/2;
         PausePanel.SetActive(false);
